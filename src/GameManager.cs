@@ -26,6 +26,7 @@ public class GameManager : PunBehaviour {
 	public int maxWaitTime = 5;
 	public int maxStartTime = 3;
 	public int maxGameTime = 180;
+	public float botSpawnDistance = 10f;
 
 	public GameState gameState;
 	public int countdownEndTime;
@@ -136,6 +137,16 @@ public class GameManager : PunBehaviour {
 				// we're in a room. spawn a character for the local player.
 				// it gets synced by using PhotonNetwork.Instantiate
 				PhotonNetwork.Instantiate(this.playerPrefab.name, new Vector3(0f, 0f, 0f), Quaternion.identity, 0);
+				if(PhotonNetwork.offlineMode) {
+					// bots play against the person offline, spread around its spawn point
+					PlayerColorSettings colorSettings = FindObjectOfType<PlayerColorSettings>();
+					for(int i = 0; i < colorSettings.enemyCount; i++) {
+						float angle = i * 2f * Mathf.PI / colorSettings.enemyCount;
+						GameObject bot = PhotonNetwork.Instantiate(this.playerPrefab.name, new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * botSpawnDistance, Quaternion.identity, 0);
+						bot.GetComponent<PlayerController>().isBot = true;
+						bot.GetComponent<PlayerController>().botID = colorSettings.startEnemyID + i;
+					}
+				}
 			} else {
 				Debug.Log("Ignoring scene load for " + SceneManagerHelper.ActiveSceneName);
 			}
@@ -208,6 +219,7 @@ public class GameManager : PunBehaviour {
 		case GameState.Playing:
 			Playing();
 			UpdateTextScores();
+			UpdatePlayerArrows();
 			break;
 		case GameState.Finished:
 			Finished();
@@ -494,10 +506,9 @@ public class GameManager : PunBehaviour {
 				}
 				toggleColor = !toggleColor;
 			}
-			
-
-			prevSimpleTimeLeft = simpleTimeLeft;
 		}
+
+		prevSimpleTimeLeft = simpleTimeLeft;
 	}
 
 	public float playerArrowPosSpeed = 10.0f;

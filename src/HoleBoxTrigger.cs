@@ -33,7 +33,7 @@ public class HoleBoxTrigger : MonoBehaviour {
 			rb.drag = 1.0f;
 			rb.angularDrag = 0.0f;
 
-			playerController.TransitionToStandingFoodLayer(other.gameObject.layer);
+			other.gameObject.layer = playerController.TransitionToStandingFoodLayer(other.gameObject.layer);
 			playerController.CalculateFoodPoints(other);
 		}
 	}
