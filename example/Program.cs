@@ -181,20 +181,26 @@ public static class Program {
 		Engine.Step(step);
 	}
 
-	static void Swipe(PlayerColorSettings colors, string name, float fromX, float toX) {
-		Touch(TouchPhase.Began, fromX, 900);
-		Touch(TouchPhase.Moved, (fromX + toX) / 2, 900);
-		Touch(TouchPhase.Ended, toX, 900);
-		Console.WriteLine(name + ": colour " + colors.selectedID + " " + colors.selected + ", projector " + GameObject.Find("PlayerObject").GetComponentInChildren<Projector>().material.color);
+	public static void Swipe(Vector2 from, Vector2 to) {
+		Touch(TouchPhase.Began, from.x, from.y);
+		Touch(TouchPhase.Moved, (from.x + to.x) / 2, (from.y + to.y) / 2);
+		Touch(TouchPhase.Ended, to.x, to.y);
+	}
+
+	static void ShowColour(PlayerColorSettings colors, string after) {
+		Console.WriteLine(after + ": colour " + colors.selectedID + " " + colors.selected + ", projector " + GameObject.Find("PlayerObject").GetComponentInChildren<Projector>().material.color);
 	}
 
 	public static void Main() {
 		PlayerColorSettings colors = BuildMasterScene();
 		Engine.Step(step);
-		Console.WriteLine("MasterScene: colour " + colors.selectedID + " " + colors.selected);
-		Swipe(colors, "Right swipe", 200, 800);
-		Swipe(colors, "Left swipe", 800, 200);
-		Swipe(colors, "Tap", 500, 510);
+		ShowColour(colors, "MasterScene");
+		Swipe(new Vector2(200, 900), new Vector2(800, 900));
+		ShowColour(colors, "Right swipe");
+		Swipe(new Vector2(800, 900), new Vector2(200, 900));
+		ShowColour(colors, "Left swipe");
+		Swipe(new Vector2(500, 900), new Vector2(510, 900));
+		ShowColour(colors, "Tap");
 
 		PhotonNetwork.offlineMode = true;
 		PhotonNetwork.player.NickName = "You";
