@@ -211,7 +211,7 @@ public static class Program {
 		Vector3[] route = { new Vector3(0, 0, 3), new Vector3(-1, 0, 4), new Vector3(1, 0, 5), new Vector3(-1, 0, 7), new Vector3(0, 0, 9), new Vector3(1, 0, 11), new Vector3(0, 0, 13), new Vector3(11, 0, 1), new Vector3(0, 0, 0) };
 		int next = 0;
 
-		for(int frame = 0; gm.gameState != GameManager.GameState.Finished; frame++) {
+		for(int frame = 0; Engine.running && gm.gameState != GameManager.GameState.Finished; frame++) {
 			if(frame == 10) {
 				gm.playAloneButton.onClick.Invoke();
 			}

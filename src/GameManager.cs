@@ -142,9 +142,9 @@ public class GameManager : PunBehaviour {
 					PlayerColorSettings colorSettings = FindObjectOfType<PlayerColorSettings>();
 					for(int i = 0; i < colorSettings.enemyCount; i++) {
 						float angle = i * 2f * Mathf.PI / colorSettings.enemyCount;
-						GameObject bot = PhotonNetwork.Instantiate(this.playerPrefab.name, new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * botSpawnDistance, Quaternion.identity, 0);
-						bot.GetComponent<PlayerController>().isBot = true;
-						bot.GetComponent<PlayerController>().botID = colorSettings.startEnemyID + i;
+						PlayerController bot = PhotonNetwork.Instantiate(this.playerPrefab.name, new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * botSpawnDistance, Quaternion.identity, 0).GetComponent<PlayerController>();
+						bot.isBot = true;
+						bot.botID = colorSettings.startEnemyID + i;
 					}
 				}
 			} else {

@@ -48,6 +48,16 @@ public static class Match {
 		return gm.players.Values.Select(r => r.playerController).First(c => c.IsBot() && c.botID == botID);
 	}
 
+	// A second person's hole in the room, as Photon would bring it.
+	public static PhotonPlayer Friend(GameManager gm) {
+		PhotonPlayer friend = new PhotonPlayer { NickName = "Friend", UserId = "friend" };
+		PhotonNetwork.Instantiate("Player", new Vector3(3, 0, 3), Quaternion.identity, 0).GetComponent<PhotonView>().owner = friend;
+		PhotonNetwork.room.players.Add(friend);
+		gm.OnPhotonPlayerConnected(friend);
+		Run(Program.step);
+		return friend;
+	}
+
 	public static int Layer(string name) {
 		return LayerMask.NameToLayer(name);
 	}
@@ -312,23 +322,13 @@ public class JobTests {
 		Assert.Equal("MasterScene", SceneManager.GetActiveScene().name);
 	}
 
-	// A second person's hole in the room, as Photon would bring it.
-	public static PhotonPlayer Friend(GameManager gm) {
-		PhotonPlayer friend = new PhotonPlayer { NickName = "Friend", UserId = "friend" };
-		PhotonNetwork.Instantiate("Player", new Vector3(3, 0, 3), Quaternion.identity, 0).GetComponent<PhotonView>().owner = friend;
-		PhotonNetwork.room.players.Add(friend);
-		gm.OnPhotonPlayerConnected(friend);
-		Match.Run(Program.step);
-		return friend;
-	}
-
 	[Fact]
 	public void APlayerWhoLeavesIsUnregisteredAndTheMasterLogsComingsAndGoings() {
 		GameManager gm = Match.Game();
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
-		PhotonPlayer friend = Friend(gm);
+		PhotonPlayer friend = Match.Friend(gm);
 		Assert.Equal("Friend", gm.players["friend"].nickname);
 		gm.OnPhotonPlayerDisconnected(friend);
 		Console.SetOut(console);

@@ -70,7 +70,7 @@ public class RuleTests {
 	public void APlayerLeavingWhilePlayingKeepsItsRankRow() {
 		GameManager gm = Match.Game();
 		Match.Play(gm);
-		gm.OnPhotonPlayerDisconnected(JobTests.Friend(gm));
+		gm.OnPhotonPlayerDisconnected(Match.Friend(gm));
 		Assert.False(gm.players.ContainsKey("friend"));
 		Assert.Contains(gm.rankedPlayerList, r => r.userID == "friend");
 	}
