@@ -76,6 +76,7 @@ public class FoodShaderManager : MonoBehaviour
 
   void OnDestroy()
   {
+    unitsSearch.RemoveAll(food => food == this);
   }
 
   void Update()
@@ -98,6 +99,9 @@ public class FoodShaderManager : MonoBehaviour
 
     nextUpdateTime = Time.time + interval;
 
+    // Food that the camera made transparent keeps that shader until the camera restores it.
+    if (mr.material.shader == followPlayer.foodTransparentShader)
+      return;
 
     if (PlayerController.IsVomitFoodLayer(gameObject.layer))
     {
@@ -119,6 +123,10 @@ public class FoodShaderManager : MonoBehaviour
       mr.material.SetFloat("_OffsetTime", UnityEngine.Random.Range(0.0f, 10.0f));
       return;
     }
+
+    // Until the camera follows a hole, there is nothing to measure food against.
+    if (followPlayer.playerController == null)
+      return;
 
     // Food too big for the player's hole gets a rim glow; food that fits goes back to the plain
     // visible shader.

@@ -180,7 +180,7 @@ public class GameManager : PunBehaviour {
 
 		if(gameState != GameState.Finished) {
 			if(countdownEndTime - currentServerTimestamp > 1) {
-				if(!PhotonNetwork.connected) {
+				if(!PhotonNetwork.connected && !PhotonNetwork.connecting) {
 					int count = 0;
 					int maxCount = 20;
 					while(count++ < maxCount) {
@@ -339,6 +339,9 @@ public class GameManager : PunBehaviour {
 					UpdatePoints(rankedPlayerList[i].totalPoints);
 				}
 
+				if(!playerExists)
+					continue;
+
 				if(i == 0) {
 					rankedPlayerList[i].playerController.headPiece.SetActive(true);
 				} else {
@@ -485,7 +488,7 @@ public class GameManager : PunBehaviour {
 				simpleTimeLeft = 0;
 			}
 
-			if(simpleTimeLeft == 11) {
+			if(simpleTimeLeft == 11 && prevSimpleTimeLeft != 11) {
 				eventBeginGameEnding.Invoke();
 			}
 

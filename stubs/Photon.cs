@@ -71,7 +71,8 @@ public class PhotonStream {
 }
 
 public static class PhotonNetwork {
-	public static bool connected;
+	// The host sets connecting while a rejoin is under way.
+	public static bool connected, connecting;
 	public static Room room;
 	public static PhotonPlayer player;
 	static bool offline;
@@ -115,8 +116,9 @@ public static class PhotonNetwork {
 		Each(b => b.OnDisconnectedFromPhoton());
 	}
 
+	// Refused unless fully disconnected, as by the client.
 	public static bool ReconnectAndRejoin() {
-		if(room == null) {
+		if(room == null || connecting) {
 			return false;
 		}
 		connected = true;

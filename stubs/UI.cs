@@ -42,10 +42,14 @@ public class KdTree<T> where T : Component {
 		positions.Add(item.transform.position);
 	}
 
-	// Drops destroyed items and takes the others' positions as they are now.
+	// Takes the items' positions as they are now.
 	public void UpdatePositions(float rebuildRatio) {
-		items.RemoveAll(i => (Object)i == null);
 		positions = items.Select(i => i.transform.position).ToList();
+	}
+
+	public void RemoveAll(System.Predicate<T> match) {
+		items.RemoveAll(match);
+		UpdatePositions(1);
 	}
 
 	public T FindClosest(Vector3 position) {

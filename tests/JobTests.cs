@@ -96,6 +96,7 @@ public class JobTests {
 		Assert.True(gm.finishedUITween.gameObject.activeSelf);
 		Assert.False(PhotonNetwork.connected);
 		Assert.InRange(Program.eventCounts["eventGameInterval"], 12, 14);
+		Assert.Equal(1, Program.eventCounts["eventBeginGameEnding"]);
 	}
 
 	[Fact]
@@ -114,6 +115,10 @@ public class JobTests {
 		Assert.Equal("Score: 3", gm.pointsText.text);
 		Assert.Equal(new[] { "2nd", "Me", "3" }, gm.endGameRanks[1].GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
 		Assert.Same(gm.myRankBG, gm.endGameRanks[1].GetComponent<Image>().sprite);
+		UnityEngine.Object.Destroy(bot.gameObject);
+		Match.Person.AddPoints(2);
+		Match.Run(Program.step);
+		Assert.Equal("Score: 5", gm.pointsText.text);
 	}
 
 	[Fact]
@@ -203,6 +208,15 @@ public class JobTests {
 		Assert.Equal(Match.Layer("FoodObject"), house.gameObject.layer);
 		Assert.Same(follow.foodTypeShader, vomit.mr.material.shader);
 		Assert.Same(follow.foodVisibleShader, vomit.mr.sharedMaterial.shader);
+		SceneManager.LoadScene("Town");
+		Program.Add<FollowPlayer>("Main Camera", null, new Vector3(0, 10, -9)).gameObject.AddComponent<Camera>();
+		Program.Food("Crate", 2, 3, Match.small, "FoodObject");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		Match.Run(0.5f);
+		Console.SetOut(console);
+		Assert.DoesNotContain("Error", log.ToString());
 	}
 
 	[Fact]
@@ -211,9 +225,8 @@ public class JobTests {
 		FollowPlayer follow = Camera.main.GetComponent<FollowPlayer>();
 		MeshRenderer tower = Program.Food("Tower", -1, -4, new Vector3(2, 6, 2), "FoodObject").GetComponent<MeshRenderer>();
 		FoodShaderManager vomit = Program.Food("Vomit", 1, -4, new Vector3(2, 6, 2), "FoodVomit");
-		UnityEngine.Object.Destroy(tower.GetComponent<FoodShaderManager>());
 		UnityEngine.Object.Destroy(vomit);
-		Match.Run(0.5f);
+		Match.Run(1.2f);
 		Assert.Same(follow.foodTransparentShader, tower.material.shader);
 		Assert.Same(follow.foodTransparentShader, vomit.GetComponent<MeshRenderer>().material.shader);
 		Match.Person.transform.position = new Vector3(0, 0, 20);
@@ -314,6 +327,10 @@ public class JobTests {
 		Assert.False(Engine.running);
 		Engine.running = true;
 		PhotonNetwork.connected = false;
+		PhotonNetwork.connecting = true;
+		Match.Run(Program.step);
+		Assert.Equal("Game", SceneManager.GetActiveScene().name);
+		PhotonNetwork.connecting = false;
 		Match.Run(Program.step);
 		Assert.True(PhotonNetwork.connected);
 		gm.LeaveRoomAndScene();
