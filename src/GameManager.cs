@@ -63,7 +63,7 @@ public class GameManager : PunBehaviour {
 
 	private class IdComparer : IComparer<PlayerRank> {
 		public int Compare(PlayerRank left, PlayerRank right) {
-			return left.userID.CompareTo(right.userID) < 0 ? -1 : 1;
+			return left.userID.CompareTo(right.userID);
 		}
 	}
 	private class PointsComparer : IComparer<PlayerRank> {
@@ -260,7 +260,7 @@ public class GameManager : PunBehaviour {
 		playerManager.playerRank = rank;
 	}
 	public void UnregisterPlayer(string id) {
-		if(gameState == GameState.Waiting || gameState == GameState.Starting) {
+		if((gameState == GameState.Waiting || gameState == GameState.Starting) && players.ContainsKey(id)) {
 			rankedPlayerList.Remove(players[id]);
 		}
 		players.Remove(id);
@@ -290,7 +290,7 @@ public class GameManager : PunBehaviour {
 		}
 
 		//start game
-		if(numReady > 0 && numReady >= PhotonNetwork.playerList.Length) {
+		if(PhotonNetwork.isMasterClient && numReady > 0 && numReady >= PhotonNetwork.playerList.Length) {
 			StartGameInSeconds(maxStartTime);
 		}
 	}

@@ -100,7 +100,7 @@ public class HoleSphereTrigger : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (!playerController.isAlive)
+        if (playerController == null || !playerController.isAlive)
         {
             return;
         }

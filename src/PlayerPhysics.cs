@@ -60,6 +60,8 @@ public class PlayerPhysics : MonoBehaviour
 	{
 		floatRawIndex = 0;
 		floatBodyRawIndex = 0;
+		min = new Vector2(0, 0);
+		max = new Vector2(0, 0);
 
 		for (int i = 0; i < vertexList.Count; ++i) 
 		{
@@ -291,8 +293,7 @@ public class PlayerPhysics : MonoBehaviour
 			Debug.Log ("floatRawIndex = " + floatRawIndex);
 		}
 
-		// These bounds grow over every segment added and are not reset by drawPath or
-		// buildGeometry.
+		// These bounds grow over every segment added since drawPath reset them.
 		max.x = System.Math.Max (_v0.x, max.x);
 		max.x = System.Math.Max (_v1.x, max.x);
 		max.x = System.Math.Max (_v2.x, max.x);
