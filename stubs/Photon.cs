@@ -116,7 +116,7 @@ public static class PhotonNetwork {
 		Each(b => b.OnDisconnectedFromPhoton());
 	}
 
-	// Refused unless fully disconnected, as by the client.
+	// Refused while a rejoin is under way, as by the client.
 	public static bool ReconnectAndRejoin() {
 		if(room == null || connecting) {
 			return false;
