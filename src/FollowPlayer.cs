@@ -96,7 +96,7 @@ public class FollowPlayer : MonoBehaviour
     drunkMaterial.SetFloat("_bwBlend", intensity);
     // The shader receives the revive countdown as a fraction so it can show how much waiting time
     // is left.
-    drunkMaterial.SetFloat("_timeLeft", (float)playerController.RevivePlayerTimeLeftPercent());
+    drunkMaterial.SetFloat("_timeLeft", playerController.RevivePlayerTimeLeftPercent());
     Graphics.Blit(source, destination, drunkMaterial);
     return;
   }
@@ -225,10 +225,9 @@ public class FollowPlayer : MonoBehaviour
     // - 5 * 0.3 = -10.5.
     targetPosition.z += (-cameraDistance) - playerController.playerLevel * cameraDistMultiplier;
 
-    float lerpMultiplier = 1.0f;
     // Frame-rate scaled blend factor; at 10 speed and 60 fps about 0.17 of the remaining gap is
     // closed each frame.
-    lerpMultiplier = cameraSpeed * Time.deltaTime;
+    float lerpMultiplier = cameraSpeed * Time.deltaTime;
 
     // Only height is smoothed; x and z snap to the player each frame.
     targetPosition.y = Mathf.Lerp(transform.position.y, targetPosition.y, lerpMultiplier);

@@ -69,8 +69,7 @@ public class GameManager : PunBehaviour {
 	private class PointsComparer : IComparer<PlayerRank> {
 		public int Compare(PlayerRank left, PlayerRank right) {
 			if(left.totalPoints == right.totalPoints) {
-				int c = left.nickname.CompareTo(right.nickname);
-				return c;
+				return left.nickname.CompareTo(right.nickname);
 			} else {
 				return left.totalPoints > right.totalPoints ? -1 : 1;
 			}
@@ -613,9 +612,7 @@ public class GameManager : PunBehaviour {
 	}
 
 	public void EventNewGameState(GameState prevGameState) {
-		GameState state = gameState;
-
-		switch(state) {
+		switch(gameState) {
 		case GameState.Waiting:
 			eventBeginWaiting.Invoke();
 			break;

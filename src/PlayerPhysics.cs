@@ -135,12 +135,12 @@ public class PlayerPhysics : MonoBehaviour
 		//resize if needed
 		if (floatRaw == null || floatRaw.Length != len) 
 		{
-			floatRaw = new float[vertexList.Count * (2 + 6 + 6 + 6)];
+			floatRaw = new float[len];
 		}
 
 		if (floatBodyRaw == null || floatBodyRaw.Length != len2) 
 		{
-			floatBodyRaw = new float[vertexList.Count * 2 + 2];
+			floatBodyRaw = new float[len2];
 		}
 		
 		drawPath ();
@@ -160,12 +160,11 @@ public class PlayerPhysics : MonoBehaviour
 	public void makeCircle(float maxangle, float delta, float radius, List<Vector2> points)
 	{
 		float angleDeg, x, y;
-		float r = radius;
 		for (float angle = 0; angle <= maxangle; angle+=delta) 
 		{
 			angleDeg = angle * Mathf.Deg2Rad;
-			x = r * Mathf.Cos(angleDeg);
-			y = r * Mathf.Sin(angleDeg);
+			x = radius * Mathf.Cos(angleDeg);
+			y = radius * Mathf.Sin(angleDeg);
 			points.Add (new Vector2 (x,y));
 		}
 	}
