@@ -35,7 +35,7 @@ public class FollowPlayer : MonoBehaviour
   public Vector3 cameraScale = Vector3.zero;
   public float targetScale = 1;
 
-  private Vector3 temp = Vector3.zero;
+  private Vector3 directionToCamera = Vector3.zero;
 
   public long currentFoodFrame = 0;
 
@@ -126,8 +126,8 @@ public class FollowPlayer : MonoBehaviour
 
     // Unit vector from the player's target position to the camera; the sphere cast below runs
     // along its negation, from the camera toward the player.
-    temp = transform.position - playerController.targetPosition;
-    temp.Normalize();
+    directionToCamera = transform.position - playerController.targetPosition;
+    directionToCamera.Normalize();
 
     // Frame counter used to tell which transparent food was hit by the latest cast.
     currentFoodFrame++;
@@ -150,7 +150,7 @@ public class FollowPlayer : MonoBehaviour
     }
 
     raycastLastTime = Time.time + raycastInterval;
-    RaycastHit[] hits = Physics.SphereCastAll(transform.position, 0.1f, -temp, Mathf.Infinity, LayerMask.GetMask("FoodObject", "FoodObjectTrans", "FoodVomit"));
+    RaycastHit[] hits = Physics.SphereCastAll(transform.position, 0.1f, -directionToCamera, Mathf.Infinity, LayerMask.GetMask("FoodObject", "FoodObjectTrans", "FoodVomit"));
 
     foreach (RaycastHit h in hits)
     {

@@ -301,7 +301,7 @@ public class GameManager : PunBehaviour {
 		}
 	}
 
-	public static string[] numerics = new string[] { "st", "nd", "rd", "th", "th", "th", "th", "th" };
+	public static string[] ordinalSuffixes = new string[] { "st", "nd", "rd", "th", "th", "th", "th", "th" };
 	public void UpdateTextScores() {
 		for(int i = 0; i < rankedPlayerList.Count; i++) {
 			if(rankedPlayerList[i].playerManager == null)
@@ -328,7 +328,7 @@ public class GameManager : PunBehaviour {
 				if(i == 0)
 					numColor = "yellow";
 
-				playersText[i].text = "<color=" + numColor + ">" + (i + 1) + "<size=16>" + numerics[i] + "</size></color>" +
+				playersText[i].text = "<color=" + numColor + ">" + (i + 1) + "<size=16>" + ordinalSuffixes[i] + "</size></color>" +
 							"<indent=15%>" + rankedPlayerList[i].nickname + "</indent>" +
 							"<color=white><indent=65%>" + points + "</indent></color>";
 				
@@ -359,13 +359,13 @@ public class GameManager : PunBehaviour {
 		img.sprite = isMine ? myRankBG : otherRankBG;
 
 		if(playerExists) {
-			tmpro[0].text = "" + (rank + 1) + numerics[rank];
+			tmpro[0].text = "" + (rank + 1) + ordinalSuffixes[rank];
 			tmpro[1].text = name;
 			tmpro[1].color = rankedPlayerList[rank].playerController.playerColor;
 			tmpro[2].text = "" + points;
 
 		} else {
-			tmpro[0].text = "" + (rank + 1) + numerics[rank];
+			tmpro[0].text = "" + (rank + 1) + ordinalSuffixes[rank];
 			tmpro[1].text = "-";
 			tmpro[2].text = "-";
 		}
@@ -422,12 +422,12 @@ public class GameManager : PunBehaviour {
 		}
 
 		statusText.gameObject.SetActive(true);
-		int tr1 = countdownEndTime - currentServerTimestamp;
-		int simpleTimeLeft = Mathf.CeilToInt(tr1 / 1000f);
+		int millisecondsLeft = countdownEndTime - currentServerTimestamp;
+		int simpleTimeLeft = Mathf.CeilToInt(millisecondsLeft / 1000f);
 		if(simpleTimeLeft != prevSimpleTimeLeft) {
 			eventWaitInterval.Invoke();
 		}
-		if(tr1 > 0) {
+		if(millisecondsLeft > 0) {
 			statusText.text = "Waiting for Players\n" + simpleTimeLeft;
 		}
 
@@ -446,12 +446,12 @@ public class GameManager : PunBehaviour {
 		}
 
 		statusText.gameObject.SetActive(true);
-		int tr1 = countdownEndTime - currentServerTimestamp;
-		int simpleTimeLeft = Mathf.CeilToInt(tr1 / 1000f);
+		int millisecondsLeft = countdownEndTime - currentServerTimestamp;
+		int simpleTimeLeft = Mathf.CeilToInt(millisecondsLeft / 1000f);
 		if(simpleTimeLeft != prevSimpleTimeLeft) {
 			eventStartInterval.Invoke();
 		}
-		if(tr1 > 0) {
+		if(millisecondsLeft > 0) {
 			statusText.text = "Starting Game\n" + simpleTimeLeft;
 		}
 
@@ -472,9 +472,9 @@ public class GameManager : PunBehaviour {
 			}
 		}
 
-		int tr2 = countdownEndTime - currentServerTimestamp;
-		int simpleTimeLeft = Mathf.CeilToInt(tr2 / 1000f);
-		if(tr2 > 0) {
+		int millisecondsLeft = countdownEndTime - currentServerTimestamp;
+		int simpleTimeLeft = Mathf.CeilToInt(millisecondsLeft / 1000f);
+		if(millisecondsLeft > 0) {
 			gameTimeText.text = "Time: " + simpleTimeLeft;
 		}
 

@@ -159,12 +159,12 @@ public class PlayerPhysics : MonoBehaviour
 
 	public void makeCircle(float maxangle, float delta, float radius, List<Vector2> points)
 	{
-		float angleDeg, x, y;
+		float angleRad, x, y;
 		for (float angle = 0; angle <= maxangle; angle+=delta) 
 		{
-			angleDeg = angle * Mathf.Deg2Rad;
-			x = radius * Mathf.Cos(angleDeg);
-			y = radius * Mathf.Sin(angleDeg);
+			angleRad = angle * Mathf.Deg2Rad;
+			x = radius * Mathf.Cos(angleRad);
+			y = radius * Mathf.Sin(angleRad);
 			points.Add (new Vector2 (x,y));
 		}
 	}
@@ -254,32 +254,32 @@ public class PlayerPhysics : MonoBehaviour
 		// starts near zero.
 		_halfscale.x = (scale.x / 2) + thickness;
 		_halfscale.y = (scale.y / 2) + thickness;
-		float zz = 1;
+		float z = 1;
 
 		try
 		{
 		// The quad order is v0, v2, v3, v1 with UVs (0,0), (1,0), (1,1), (0,1).
 		floatRaw[floatRawIndex++] = _v0.x + _halfscale.x;
 		floatRaw[floatRawIndex++] = _v0.y + _halfscale.y;
-		floatRaw[floatRawIndex++] = zz;
+		floatRaw[floatRawIndex++] = z;
 		floatRaw[floatRawIndex++] = 0;
 		floatRaw[floatRawIndex++] = 0;
 
 		floatRaw[floatRawIndex++] = _v2.x + _halfscale.x;
 		floatRaw[floatRawIndex++] = _v2.y + _halfscale.y;
-		floatRaw[floatRawIndex++] = zz;
+		floatRaw[floatRawIndex++] = z;
 		floatRaw[floatRawIndex++] = 1;
 		floatRaw[floatRawIndex++] = 0;
 
 		floatRaw[floatRawIndex++] = _v3.x + _halfscale.x;
 		floatRaw[floatRawIndex++] = _v3.y + _halfscale.y;
-		floatRaw[floatRawIndex++] = zz;
+		floatRaw[floatRawIndex++] = z;
 		floatRaw[floatRawIndex++] = 1;
 		floatRaw[floatRawIndex++] = 1;
 
 		floatRaw[floatRawIndex++] = _v1.x + _halfscale.x;
 		floatRaw[floatRawIndex++] = _v1.y + _halfscale.y;
-		floatRaw[floatRawIndex++] = zz;
+		floatRaw[floatRawIndex++] = z;
 		floatRaw[floatRawIndex++] = 0;
 		floatRaw[floatRawIndex++] = 1;
 		}
